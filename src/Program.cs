@@ -12,7 +12,7 @@ namespace AOC_DL
         private static int day;
         private static string output;
         private static string session = "YOUR_SESSION_TOKEN";
-        private static string input = "https://adventofcode.com/";
+        private static string input = Environment.GetEnvironmentVariable("AOC_URL") ?? "https://adventofcode.com/";
         private static HttpClientHandler handler = new HttpClientHandler();
         private static readonly HttpClient client = new HttpClient(handler);
 
@@ -23,9 +23,7 @@ namespace AOC_DL
             try
             {
                 fs = new StreamReader("c:\\source\\adventofcode\\session.txt");
-                // ReadToEnd keeps any trailing newline in the file, and that newline becomes part
-                // of the cookie value.
-                session = fs.ReadToEnd();
+                session = fs.ReadToEnd().Trim();
             }
             catch(FileNotFoundException e)
             {
