@@ -24,6 +24,7 @@ namespace AOC_DL
             {
                 fs = new StreamReader("c:\\source\\adventofcode\\session.txt");
                 session = fs.ReadToEnd().Trim();
+                fs.Close();
             }
             catch(FileNotFoundException e)
             {
@@ -91,6 +92,8 @@ namespace AOC_DL
             }
             catch(Exception e)
             {
+                Console.Error.WriteLine(e.Message);
+                Environment.ExitCode = 1;
             }
         }
     }

@@ -24,8 +24,8 @@ check "the job saves each served input" \
   'cmp "$tmp/inputs/2020/day/1/input" "out\2020\input1.txt" && cmp "$tmp/inputs/2021/day/25/input" "out\2021\input25.txt"'
 
 echo wrong > "$session"
-dotnet "$app" year 2020 day 1 output wrong; code=$?
-check "a wrong token saves nothing" '[ $code = 0 ] && [ ! -e "wrong\2020\input1.txt" ]'
+error=$(dotnet "$app" year 2020 day 1 output wrong 2>&1); code=$?
+check "a wrong token saves nothing and is an error" '[ $code != 0 ] && [[ $error == *"400"* ]] && [ ! -e "wrong\2020\input1.txt" ]'
 
 rm "$session"
 error=$(dotnet "$app" year 2020 day 1 output none 2>&1); code=$?
