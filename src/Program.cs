@@ -12,13 +12,13 @@ namespace AOC_DL
         private static int day;
         private static string output;
         private static string session = "YOUR_SESSION_TOKEN";
-        private static string input = Environment.GetEnvironmentVariable("AOC_URL") ?? "https://adventofcode.com/";
+        private static string baseUrl = Environment.GetEnvironmentVariable("AOC_URL") ?? "https://adventofcode.com/";
         private static HttpClientHandler handler = new HttpClientHandler();
         private static readonly HttpClient client = new HttpClient(handler);
 
         static void Main(string[] args)
         {
-            string path;
+            string url;
             StreamReader fs;
             try
             {
@@ -58,24 +58,24 @@ namespace AOC_DL
 
            // Year and day default to 0 when their arguments are missing, giving a path such as
            // "0/day/0/input".
-           path = input + year + "/day/" + day + "/input";
+           url = baseUrl + year + "/day/" + day + "/input";
             CookieContainer cookies = new CookieContainer();
 
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                HttpWebRequest res = WebRequest.Create(new Uri(path)) as HttpWebRequest;
-                res.Proxy = null;
+                HttpWebRequest request = WebRequest.Create(new Uri(url)) as HttpWebRequest;
+                request.Proxy = null;
                 // Redirects are not followed, so a redirect response is not followed to its
                 // target.
-                res.AllowAutoRedirect = false;
+                request.AllowAutoRedirect = false;
                 Cookie c = new Cookie("session", session);
-                cookies.Add(new Uri(path), c);
-                res.CookieContainer = cookies;
-                res.Method = "GET";
-                res.ContentType = "application/x-www-form-urlencoded";
-                res.UserAgent = "Mozilla/5.0 (compatible, MSIE 11, Windows NT 6.3; Trident/7.0;  rv:11.0) like Gecko";
-                var stream = res.GetResponse().GetResponseStream();
+                cookies.Add(new Uri(url), c);
+                request.CookieContainer = cookies;
+                request.Method = "GET";
+                request.ContentType = "application/x-www-form-urlencoded";
+                request.UserAgent = "Mozilla/5.0 (compatible, MSIE 11, Windows NT 6.3; Trident/7.0;  rv:11.0) like Gecko";
+                var stream = request.GetResponse().GetResponseStream();
                 // The year folder must already exist under output; FileMode.Create does not create
                 // directories and overwrites an existing file.
                 String filePath = output + "\\" + year + "\\input" + day + ".txt";
