@@ -66,8 +66,6 @@ namespace AOC_DL
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 HttpWebRequest request = WebRequest.Create(new Uri(url)) as HttpWebRequest;
                 request.Proxy = null;
-                // Redirects are not followed, so a redirect response is not followed to its
-                // target.
                 request.AllowAutoRedirect = false;
                 Cookie c = new Cookie("session", session);
                 cookies.Add(new Uri(url), c);
