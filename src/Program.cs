@@ -19,12 +19,12 @@ namespace AOC_DL
         static void Main(string[] args)
         {
             string url;
-            StreamReader fs;
+            StreamReader reader;
             try
             {
-                fs = new StreamReader("c:\\source\\adventofcode\\session.txt");
-                session = fs.ReadToEnd().Trim();
-                fs.Close();
+                reader = new StreamReader("c:\\source\\adventofcode\\session.txt");
+                session = reader.ReadToEnd().Trim();
+                reader.Close();
             }
             catch(FileNotFoundException e)
             {
@@ -82,9 +82,9 @@ namespace AOC_DL
                     // ASCII encoding turns any non-ASCII character into '?', so the saved file
                     // matches the response only for ASCII text.
                     byte[] fileBytes = System.Text.Encoding.ASCII.GetBytes(sr.ReadToEnd());
-                    using (FileStream fs1 = new FileStream(filePath, FileMode.Create))
+                    using (FileStream fs = new FileStream(filePath, FileMode.Create))
                     {
-                        fs1.Write(fileBytes, 0, fileBytes.Length);
+                        fs.Write(fileBytes, 0, fileBytes.Length);
                     }
                     }
             }
